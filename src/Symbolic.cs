@@ -1,0 +1,47 @@
+using System;
+using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
+
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Quotations;
+using Microsoft.FSharp.Reflection;
+using Microsoft.FSharp.Control;
+
+namespace DiffSharp
+{
+    public static partial class Symbolic
+    {
+        public static partial class ExprOps
+        {
+            internal partial class eo : FSharpFunc<double, FSharpList<FSharpExpr>>
+            {
+                /// <summary>
+                /// Wraps any double, including NaN or infinity, as a constant quotation and returns
+                /// a fresh one-item list, so callers that expect a list of expressions can treat a
+                /// plain number like one.
+                /// </summary>
+                public override FSharpList<FSharpExpr> Invoke(double a)
+                {
+                    return FSharpList<FSharpExpr>.Cons(FSharpExpr.Value<double>(a), FSharpList<FSharpExpr>.Empty);
+                }
+            }
+            /// <summary>
+            /// Serializable so the function object can travel with values that are serialized.
+            /// </summary>
+            [Serializable]
+            internal class ep : FSharpFunc<double, FSharpList<FSharpExpr>>
+            {
+                internal ep()
+                {
+                }
+
+                public override FSharpList<FSharpExpr> Invoke(double a)
+                {
+                    // Cons onto Empty yields exactly one item; the value is not checked.
+                    return FSharpList<FSharpExpr>.Cons(FSharpExpr.Value<double>(a), FSharpList<FSharpExpr>.Empty);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using Microsoft.FSharp.Core;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Quotations;
+
+namespace DiffSharp.Symbolic
+{
+    public static partial class Float64 {
+        public static partial class ExprOps
+        {
+            internal partial class ValueListFunc : FSharpFunc<double, FSharpList<FSharpExpr>>
+            {
+                public override FSharpList<FSharpExpr> Invoke(double a)
+                {
+                    // Builds a fresh one-element list for each call, with the value as a constant
+                    // quotation typed as double so later expression building sees a float
+                    // constant, not an object.
+                    return FSharpList<FSharpExpr>.Cons(FSharpExpr.Value(a, typeof(double)), FSharpList<FSharpExpr>.Empty);
+                }
+            }
+            /// <summary>
+            /// Same wrapping as ValueListFunc; marked serializable so quotations built from it can
+            /// be serialized.
+            /// </summary>
+            [Serializable]
+            internal class ValueListFunc2 : FSharpFunc<double, FSharpList<FSharpExpr>>
+            {
+                internal ValueListFunc2()
+                {
+                }
+
+                public override FSharpList<FSharpExpr> Invoke(double a)
+                {
+                    return FSharpList<FSharpExpr>.Cons(FSharpExpr.Value(a, typeof(double)), FSharpList<FSharpExpr>.Empty);
+                }
+            }
+        }
+    }
+}
