@@ -8,9 +8,9 @@ using Microsoft.FSharp.Quotations;
 using Microsoft.FSharp.Reflection;
 using Microsoft.FSharp.Control;
 
-namespace DiffSharp
+namespace DiffSharp.Symbolic
 {
-    public static partial class Symbolic
+    public static partial class Float64
     {
         public static partial class ExprOps
         {

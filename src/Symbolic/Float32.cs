@@ -7,6 +7,10 @@ namespace DiffSharp.Symbolic {
   public static partial class Float32 {
     public static partial class ExprOps {
       internal sealed partial class DiffExprFunc : FSharpFunc<FSharpExpr, FSharpExpr> {
+        internal readonly FSharpVar v;
+        internal DiffExprFunc(FSharpVar v) {
+          this.v = v;
+        }
         /// <summary>
         /// Differentiates the given expression with respect to the variable v held by this
         /// instance; diffExpr is defined elsewhere in the class.

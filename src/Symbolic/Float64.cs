@@ -6,6 +6,22 @@ using Microsoft.FSharp.Quotations;
 namespace DiffSharp.Symbolic
 {
     public static partial class Float64 {
+        /// <summary>
+        /// The derivative of the quoted function f at x.
+        /// </summary>
+        public static double diff(FSharpExpr<FSharpFunc<double, double>> f, double x)
+        {
+            return grad(f, new[] { x })[0];
+        }
+
+        /// <summary>
+        /// The gradient at x of the quoted curried lambda f, which takes one double per variable.
+        /// </summary>
+        public static double[] grad(FSharpExpr f, double[] x)
+        {
+            return Float32.ExprOps.gradAt<double>(f, ListModule.Map(new ExprOps.ValueListFunc(), ListModule.OfArray(x)));
+        }
+
         public static partial class ExprOps
         {
             internal partial class ValueListFunc : FSharpFunc<double, FSharpList<FSharpExpr>>
