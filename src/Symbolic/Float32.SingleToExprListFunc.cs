@@ -10,7 +10,7 @@ namespace DiffSharp.Symbolic
         public static partial class ExprOps
         {
             [Serializable]
-            internal partial class id : FSharpFunc<float, FSharpList<FSharpExpr>>
+            internal partial class SingleToExprListFunc : FSharpFunc<float, FSharpList<FSharpExpr>>
             {
                 /// <summary>
                 /// Wraps the number as a constant quotation typed as float (System.Single), so the
@@ -26,9 +26,9 @@ namespace DiffSharp.Symbolic
             /// Serializable because function objects may travel inside serialized expression trees.
             /// </summary>
             [Serializable]
-            internal class ie : FSharpFunc<float, FSharpList<FSharpExpr>>
+            internal class SingleToExprListFunc2 : FSharpFunc<float, FSharpList<FSharpExpr>>
             {
-                internal ie() : base()
+                internal SingleToExprListFunc2()
                 {
                 }
 

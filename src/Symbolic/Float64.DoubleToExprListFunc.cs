@@ -14,7 +14,7 @@ namespace DiffSharp.Symbolic
     {
         public static partial class ExprOps
         {
-            internal partial class eo : FSharpFunc<double, FSharpList<FSharpExpr>>
+            internal partial class DoubleToExprListFunc : FSharpFunc<double, FSharpList<FSharpExpr>>
             {
                 /// <summary>
                 /// Wraps any double, including NaN or infinity, as a constant quotation and returns
@@ -30,9 +30,9 @@ namespace DiffSharp.Symbolic
             /// Serializable so the function object can travel with values that are serialized.
             /// </summary>
             [Serializable]
-            internal class ep : FSharpFunc<double, FSharpList<FSharpExpr>>
+            internal class DoubleToExprListFunc2 : FSharpFunc<double, FSharpList<FSharpExpr>>
             {
-                internal ep()
+                internal DoubleToExprListFunc2()
                 {
                 }
 
