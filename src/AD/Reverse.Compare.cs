@@ -1,6 +1,4 @@
-using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
-using System.Reflection;
 
 namespace DiffSharp.AD
 {

@@ -1,7 +1,6 @@
 namespace DiffSharp.AD
 {
     using System.Collections;
-    using System.Collections.Generic;
     using Microsoft.FSharp.Core;
     using static Microsoft.FSharp.Core.LanguagePrimitives.HashCompare;
 

@@ -1,12 +1,8 @@
 using System;
-using System.Linq.Expressions;
-using System.Runtime.CompilerServices;
 
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Quotations;
-using Microsoft.FSharp.Reflection;
-using Microsoft.FSharp.Control;
 
 namespace DiffSharp.Symbolic
 {
