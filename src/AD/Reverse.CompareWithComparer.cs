@@ -5,7 +5,7 @@ namespace DiffSharp.AD
 
     public static partial class Reverse
     {
-        internal static int CompareOpsWithComparer(IComparer comp, Op @this, Op objCast, Unit unitVar)
+        internal static int CompareOpsWithComparer(IComparer comp, Op @this, Op obj, Unit unitVar)
         {
             switch (@this.Tag)
             {
@@ -14,13 +14,13 @@ namespace DiffSharp.AD
             case 1:
             {
                 Op.AddCons x = (Op.AddCons)@this;
-                Op.AddCons y = (Op.AddCons)objCast;
+                Op.AddCons y = (Op.AddCons)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 2:
             {
                 Op.Sub x = (Op.Sub)@this;
-                Op.Sub y = (Op.Sub)objCast;
+                Op.Sub y = (Op.Sub)obj;
                 return CompareAdjTriple(comp, x.item1, y.item1, x.item2, y.item2, x.item3, y.item3);
             }
             // SubAdjCons and SubConsAdj likewise hold two Adj fields here, so no constant is
@@ -28,79 +28,79 @@ namespace DiffSharp.AD
             case 3:
             {
                 Op.SubAdjCons x = (Op.SubAdjCons)@this;
-                Op.SubAdjCons y = (Op.SubAdjCons)objCast;
+                Op.SubAdjCons y = (Op.SubAdjCons)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 4:
             {
                 Op.SubConsAdj x = (Op.SubConsAdj)@this;
-                Op.SubConsAdj y = (Op.SubConsAdj)objCast;
+                Op.SubConsAdj y = (Op.SubConsAdj)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 5:
             {
                 Op.Mul x = (Op.Mul)@this;
-                Op.Mul y = (Op.Mul)objCast;
+                Op.Mul y = (Op.Mul)obj;
                 return CompareAdjTriple(comp, x.item1, y.item1, x.item2, y.item2, x.item3, y.item3);
             }
             case 6:
             {
                 Op.MulCons x = (Op.MulCons)@this;
-                Op.MulCons y = (Op.MulCons)objCast;
+                Op.MulCons y = (Op.MulCons)obj;
                 return CompareAdjConsAdj(comp, x.item1, y.item1, x.item2, y.item2, x.item3, y.item3);
             }
             case 7:
             {
                 Op.Div x = (Op.Div)@this;
-                Op.Div y = (Op.Div)objCast;
+                Op.Div y = (Op.Div)obj;
                 return CompareAdjTriple(comp, x.item1, y.item1, x.item2, y.item2, x.item3, y.item3);
             }
             case 8:
             {
                 Op.DivAdjCons x = (Op.DivAdjCons)@this;
-                Op.DivAdjCons y = (Op.DivAdjCons)objCast;
+                Op.DivAdjCons y = (Op.DivAdjCons)obj;
                 return CompareAdjConsAdj(comp, x.item1, y.item1, x.item2, y.item2, x.item3, y.item3);
             }
             case 9:
             {
                 Op.DivConsAdj x = (Op.DivConsAdj)@this;
-                Op.DivConsAdj y = (Op.DivConsAdj)objCast;
+                Op.DivConsAdj y = (Op.DivConsAdj)obj;
                 return CompareConsAdjAdj(comp, x.item1, y.item1, x.item2, y.item2, x.item3, y.item3);
             }
             case 10:
             {
                 Op.Pow x = (Op.Pow)@this;
-                Op.Pow y = (Op.Pow)objCast;
+                Op.Pow y = (Op.Pow)obj;
                 return CompareAdjTriple(comp, x.item1, y.item1, x.item2, y.item2, x.item3, y.item3);
             }
             case 11:
             {
                 Op.PowAdjCons x = (Op.PowAdjCons)@this;
-                Op.PowAdjCons y = (Op.PowAdjCons)objCast;
+                Op.PowAdjCons y = (Op.PowAdjCons)obj;
                 return CompareAdjConsAdj(comp, x.item1, y.item1, x.item2, y.item2, x.item3, y.item3);
             }
             case 12:
             {
                 Op.PowConsAdj x = (Op.PowConsAdj)@this;
-                Op.PowConsAdj y = (Op.PowConsAdj)objCast;
+                Op.PowConsAdj y = (Op.PowConsAdj)obj;
                 return CompareConsAdjAdj(comp, x.item1, y.item1, x.item2, y.item2, x.item3, y.item3);
             }
             case 13:
             {
                 Op.Atan2 x = (Op.Atan2)@this;
-                Op.Atan2 y = (Op.Atan2)objCast;
+                Op.Atan2 y = (Op.Atan2)obj;
                 return CompareAdjTriple(comp, x.item1, y.item1, x.item2, y.item2, x.item3, y.item3);
             }
             case 14:
             {
                 Op.Atan2AdjCons x = (Op.Atan2AdjCons)@this;
-                Op.Atan2AdjCons y = (Op.Atan2AdjCons)objCast;
+                Op.Atan2AdjCons y = (Op.Atan2AdjCons)obj;
                 return CompareAdjConsAdj(comp, x.item1, y.item1, x.item2, y.item2, x.item3, y.item3);
             }
             case 15:
             {
                 Op.Atan2ConsAdj x = (Op.Atan2ConsAdj)@this;
-                Op.Atan2ConsAdj y = (Op.Atan2ConsAdj)objCast;
+                Op.Atan2ConsAdj y = (Op.Atan2ConsAdj)obj;
                 return CompareConsAdjAdj(comp, x.item1, y.item1, x.item2, y.item2, x.item3, y.item3);
             }
             // All single-argument functions from here through Round hold two Adj fields and share
@@ -108,109 +108,109 @@ namespace DiffSharp.AD
             case 16:
             {
                 Op.Log x = (Op.Log)@this;
-                Op.Log y = (Op.Log)objCast;
+                Op.Log y = (Op.Log)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 17:
             {
                 Op.Log10 x = (Op.Log10)@this;
-                Op.Log10 y = (Op.Log10)objCast;
+                Op.Log10 y = (Op.Log10)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 18:
             {
                 Op.Exp x = (Op.Exp)@this;
-                Op.Exp y = (Op.Exp)objCast;
+                Op.Exp y = (Op.Exp)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 19:
             {
                 Op.Sin x = (Op.Sin)@this;
-                Op.Sin y = (Op.Sin)objCast;
+                Op.Sin y = (Op.Sin)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 20:
             {
                 Op.Cos x = (Op.Cos)@this;
-                Op.Cos y = (Op.Cos)objCast;
+                Op.Cos y = (Op.Cos)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 21:
             {
                 Op.Tan x = (Op.Tan)@this;
-                Op.Tan y = (Op.Tan)objCast;
+                Op.Tan y = (Op.Tan)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 22:
             {
                 Op.Neg x = (Op.Neg)@this;
-                Op.Neg y = (Op.Neg)objCast;
+                Op.Neg y = (Op.Neg)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 23:
             {
                 Op.Sqrt x = (Op.Sqrt)@this;
-                Op.Sqrt y = (Op.Sqrt)objCast;
+                Op.Sqrt y = (Op.Sqrt)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 24:
             {
                 Op.Sinh x = (Op.Sinh)@this;
-                Op.Sinh y = (Op.Sinh)objCast;
+                Op.Sinh y = (Op.Sinh)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 25:
             {
                 Op.Cosh x = (Op.Cosh)@this;
-                Op.Cosh y = (Op.Cosh)objCast;
+                Op.Cosh y = (Op.Cosh)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 26:
             {
                 Op.Tanh x = (Op.Tanh)@this;
-                Op.Tanh y = (Op.Tanh)objCast;
+                Op.Tanh y = (Op.Tanh)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 27:
             {
                 Op.Asin x = (Op.Asin)@this;
-                Op.Asin y = (Op.Asin)objCast;
+                Op.Asin y = (Op.Asin)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 28:
             {
                 Op.Acos x = (Op.Acos)@this;
-                Op.Acos y = (Op.Acos)objCast;
+                Op.Acos y = (Op.Acos)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 29:
             {
                 Op.Atan x = (Op.Atan)@this;
-                Op.Atan y = (Op.Atan)objCast;
+                Op.Atan y = (Op.Atan)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 30:
             {
                 Op.Abs x = (Op.Abs)@this;
-                Op.Abs y = (Op.Abs)objCast;
+                Op.Abs y = (Op.Abs)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 31:
             {
                 Op.Floor x = (Op.Floor)@this;
-                Op.Floor y = (Op.Floor)objCast;
+                Op.Floor y = (Op.Floor)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 32:
             {
                 Op.Ceil x = (Op.Ceil)@this;
-                Op.Ceil y = (Op.Ceil)objCast;
+                Op.Ceil y = (Op.Ceil)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             case 33:
             {
                 Op.Round x = (Op.Round)@this;
-                Op.Round y = (Op.Round)objCast;
+                Op.Round y = (Op.Round)obj;
                 return CompareAdjPair(comp, x.item1, y.item1, x.item2, y.item2);
             }
             // Every tag not listed, tag 0 included, is treated as Add. A new case added to Op
@@ -218,7 +218,7 @@ namespace DiffSharp.AD
             default:
             {
                 Op.Add x = (Op.Add)@this;
-                Op.Add y = (Op.Add)objCast;
+                Op.Add y = (Op.Add)obj;
                 return CompareAdjTriple(comp, x.item1, y.item1, x.item2, y.item2, x.item3, y.item3);
             }
             }
